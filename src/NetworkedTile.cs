@@ -1,0 +1,19 @@
+using System;
+
+using UnityEngine;
+
+/// <summary>
+/// Serializable tile data. All three fields start at 0.
+/// </summary>
+[Serializable]
+public class NetworkedTile
+{
+    [SerializeField]
+    public int ModelId = default;
+
+    [SerializeField]
+    public int Power = default;
+
+    [SerializeField]
+    public int TimeUntilDie = default;
+}
