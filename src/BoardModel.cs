@@ -12,4 +12,5 @@ public class BoardModel : ScriptableObject
     public int HowManyPicksEachTurn;
     public TileModel[] FogLayers = null;
     public int Level;
+    public Vector2 CenterTilePosition;
 }

@@ -133,13 +133,13 @@ public class GameConfiguration : ScriptableObject
    }
 
    /// <summary>
-   /// Each tile is kept with a one-in-two chance; the pass repeats until at least one tile is kept,
-   /// so the list is never empty, but an empty m_Tiles would loop forever.
+   /// Each tile is kept with a one-in-two chance; the pass repeats until a minion is kept, since
+   /// the pool always starts with minions, but an m_Tiles without one would loop forever.
    /// </summary>
    public void SetupRandomGame()
    {
       List<TileModel> tilesForRandomGame = new List<TileModel>();
-      while(tilesForRandomGame.Count == 0)
+      while(!tilesForRandomGame.Exists(x => x is MinionTile))
       {
          for(int i = 0; i < m_Tiles.Count; i++)
          {

@@ -185,7 +185,7 @@ public class GameController : MonoBehaviour
             LeanTween.delayedCall(playedView.TimeToMoveTextToScorePosition, callback);
 
 
-            if(effect.Trigger == TriggerFlag.OnPlay)
+            if(effect.Trigger == EffectTriggerType.OnEntersTheBoard)
             {
                StartCoroutine(AnimateEffect(affectedPositions, isActivePlayer, effect, playedView));
             }

@@ -7,6 +7,7 @@ public partial class GameControllerP2 : GameController
 {
    public AINormal aiNormal;
    public AIRandomWithActivatedPowerModule aiRandomWithPower;
+   public Vector2 TimeToPlayAITurn;
 
    /// <summary>
    /// Static, so the value is shared by every instance and kept across scenes.

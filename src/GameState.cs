@@ -133,6 +133,7 @@ public partial class GameState
     public PlayerState CurrentPlayer;
     public PlayerState CurrentOpponent;
     public float MatchTime;
+    public List<Vector2> EnabledToPickThisTurn;
 
     /// <summary>
     /// Checks every rule instead of stopping at the first failure; a state is valid only with two

@@ -14,6 +14,7 @@ public static class NetworkProtocol
     public const short RegisterPlayerInGame = 1000;
     public const short BeginTurn = 1001;
     public const short EndTurn = 1002;
+    public const short StopTurn = 1003;
 
     public class RegisterPlayerInGameMessage : MessageBase
     {

@@ -21,6 +21,7 @@ public partial class NetworkedGameState
     public bool PlayerTookAnAction;
     public bool AlreadySpawnedTilesThisTurn = default;
     public int AbominationCurrentValue = default;
+    public List<Vector2> EnabledToPickThisTurn;
 
     /// <summary>
     /// EnabledToPickThisTurn starts as an empty list, so it is never null on a new state.

@@ -3,7 +3,7 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// Serializable tile data. All three fields start at 0.
+/// Serializable tile data. All four fields start at 0.
 /// </summary>
 [Serializable]
 public class NetworkedTile
@@ -13,6 +13,9 @@ public class NetworkedTile
 
     [SerializeField]
     public int Power = default;
+
+    [SerializeField]
+    public Vector2 BoardPosition;
 
     [SerializeField]
     public int TimeUntilDie = default;

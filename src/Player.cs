@@ -29,6 +29,11 @@ public class Player : NetworkBehaviour
         client.Send(NetworkProtocol.RegisterPlayerInGame, message);
     }
 
+    public void StopTurn()
+    {
+        client.Send(NetworkProtocol.StopTurn, new NetworkProtocol.StopTurnMessage());
+    }
+
     private void OnBeganTurn(NetworkMessage netMsg)
     {
         NetworkProtocol.BeginTurnMessage message = netMsg.ReadMessage<NetworkProtocol.BeginTurnMessage>();

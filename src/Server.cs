@@ -23,6 +23,7 @@ public class Server : NetworkBehaviour
     public override void OnStartServer()
     {
         NetworkServer.RegisterHandler(NetworkProtocol.RegisterPlayerInGame, OnRegisteredPlayerInGame);
+        NetworkServer.RegisterHandler(NetworkProtocol.StopTurn, OnStoppedTurn);
     }
 
     private void OnRegisteredPlayerInGame(NetworkMessage netMsg)

@@ -226,13 +226,13 @@ public class ServerOffline : MonoBehaviour
 
     /// <summary>
     /// Returns the board positions of the targets that were hit, or an empty list when the effect's
-    /// trigger is not OnEnteredBoard.
+    /// trigger is not OnEntersTheBoard.
     /// </summary>
     private List<CubicCoordinates> OnEnteredBoardTriggerEffect(RuntimeTile tilePlayed, EffectModel effect, CubicCoordinates boardPosition)
     {
         List<CubicCoordinates> affectedTargetsBoardPositions = new List<CubicCoordinates>();
 
-        if(effect.Trigger == EffectTriggerType.OnEnteredBoard)
+        if(effect.Trigger == EffectTriggerType.OnEntersTheBoard)
         {
             PlayerState currentPlayer = m_GameState.CurrentPlayer;
             PlayerState opponentPlayer = m_GameState.CurrentOpponent;
@@ -283,11 +283,11 @@ public class ServerOffline : MonoBehaviour
             CubicCoordinates positionActivated = runtimeTileActivated.BoardPosition;
             List<CubicCoordinates> affectedTargetsBoardPositions = new List<CubicCoordinates>();
 
-            // The tile is marked activated even when its trigger is not OnClick, so it cannot be
+            // The tile is marked activated even when its trigger is not OnActivatesTheTile, so it cannot be
             // activated again and the action still ends the turn.
             runtimeTileActivated.IsActivated = true;
 
-            if(runtimeTileActivated.TileModel.Effect.Trigger == EffectTriggerType.OnClick)
+            if(runtimeTileActivated.TileModel.Effect.Trigger == EffectTriggerType.OnActivatesTheTile)
             {
                 for (int i = 0; i < affectedTargets.Count; i++)
                 {
@@ -306,7 +306,7 @@ public class ServerOffline : MonoBehaviour
     }
 
     /// <summary>
-    /// Same checks as activation, but nothing changes; only OnClick effects send their targets.
+    /// Same checks as activation, but nothing changes; only OnActivatesTheTile effects send their targets.
     /// </summary>
     public void OnShowTargetsForPosition(PlayerOffline playerOffline, CubicCoordinates boardPosition)
     {
@@ -325,7 +325,7 @@ public class ServerOffline : MonoBehaviour
             CubicCoordinates positionActivated = runtimeTileActivated.BoardPosition;
             List<CubicCoordinates> affectedTargetsBoardPositions = new List<CubicCoordinates>();
 
-            if(runtimeTileActivated.TileModel.Effect.Trigger == EffectTriggerType.OnClick)
+            if(runtimeTileActivated.TileModel.Effect.Trigger == EffectTriggerType.OnActivatesTheTile)
             {
                 for (int i = 0; i < affectedTargets.Count; i++)
                 {

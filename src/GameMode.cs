@@ -1,0 +1,8 @@
+public enum GameMode
+{
+    Campaign,
+    Local2Players,
+    Ranked,
+    Random,
+    Test
+}

@@ -1,0 +1,19 @@
+public enum LeaderboardGoogleID
+{
+    BiggestTurnScore,
+    BiggestScore,
+    BiggestEmptyTile,
+    RankedWinStreak,
+    LongestMatch,
+    ShortestMatch,
+    Victories,
+    Defeats,
+    AllBuffBard,
+    AllStolenThief,
+    BiggestAbomination,
+    AllTilesDestroyed,
+    AllTimeMinionBuffs,
+    AllDebuffNecro,
+    AllNullifiedGood,
+    AllEqualityGood
+}

@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public struct NetworkedPlayerState
+{
+    public NetworkedPlayer Player;
+    public NetworkedTile[] Board;
+}

@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public struct NetworkedPoolTileState
+{
+    public int[] PoolTileIds;
+}

@@ -1,0 +1,6 @@
+public enum PoolTilePosition
+{
+    FirstPosition,
+    SecondPosition,
+    ThirdPosition
+}
