@@ -174,7 +174,9 @@ public static class GameScene
              .Set("m_OnActionTaken", Asset<GameEventBool>("Events/OnActionTaken"));
             c.AiToggle = aiToggle;
         }
-        controllerP2.Set("TimeToPlayAITurn", new Vector2(1f, 2f));
+        // The computer plays only once the pool has shifted (1 s delay, then 0.5 s of moves):
+        // a play during the shift cuts the pool's animation chain and leaves the slots wrong.
+        controllerP2.Set("TimeToPlayAITurn", new Vector2(2f, 3f));
     }
 
     static T Dialog<T>(string name, Vector3 bounceScale) where T : Dialog
@@ -192,11 +194,15 @@ public static class GameScene
         TextMeshPro scoreText = Text("ScoreText", go.transform);
         scoreText.gameObject.AddComponent<LocalizationText>().Set("m_Id", LocalizationIds.Score);
         string[] keywords = { "Activate", "Ally", "Enemy", "Destroy" };
-        return go.AddComponent<DialogDescription>()
+        Animator fade = go.AddComponent<Animator>();
+        DialogDescription window = go.AddComponent<DialogDescription>();
+        // The fade clip's event lets the window write again when the fade ends.
+        fade.AddEvent("fade_text_description", 1f, window.ResetTextAnimation);
+        return window
             .Set("KeyWords", keywords.Select(k => Asset<KeyWordText>("Keywords/" + k)).ToArray())
             .Set("m_TitleText", Text("TitleText", go.transform)).Set("m_DescriptionText", Text("DescriptionText", go.transform))
             .Set("m_TypeText", Text("TypeText", go.transform)).Set("m_PowerText", Text("PowerText", go.transform))
-            .Set("m_FlavorText", Text("FlavorText", go.transform)).Set("m_Animator", go.AddComponent<Animator>())
+            .Set("m_FlavorText", Text("FlavorText", go.transform)).Set("m_Animator", fade)
             .Set("m_YouTurnText", youTurn).Set("m_ScoreText", scoreText).Set("m_Settings", settings)
             .Set("GameConfiguration", config)
             .Set("LocalizationScore", LocalizationIds.Score).Set("LocalizationType", LocalizationIds.Type);

@@ -66,9 +66,10 @@ public static class MainScene
         Button("CreditsButton", menu.transform, screens.GoCreditsScreen);
         Button("UpgradeButton", menu.transform, screens.GoUpgradeScreen);
         Button("UpgradeBackButton", menu.transform, screens.OnBackButtonPressed);
+        // The host runs as a Linux player, listed beside the phone platform.
         Button leaderboardButton = Button("LeaderboardsButton", menu.transform, leaderboards.ShowLeaderBoard);
         leaderboardButton.gameObject.AddComponent<DestroyNonTargetsPlat>()
-            .Set("TargetPlatforms", new[] { RuntimePlatform.Android, Application.platform });
+            .Set("TargetPlatforms", new[] { RuntimePlatform.Android, RuntimePlatform.LinuxPlayer });
         foreach (Button button in UnityEngine.Object.FindObjectsOfType<Button>())
         {
             button.onClick.AddListener(sound.PlayClick);

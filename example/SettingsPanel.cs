@@ -14,7 +14,7 @@ public static class SettingsPanel
             .Set("m_Fonts", Asset<FontsHexroes>("Fonts/FontsHexroes")).Set("m_LanguageText", UIText("LanguageText", go.transform))
             .Set("m_Languages", Asset<Languages>("Settings/Languages")).Set("m_AudioSettings", audioSettings)
             .Set("m_MusicTextOn", UIText("MusicText", go.transform)).Set("m_SoundsTextOn", UIText("SoundText", go.transform))
-            .Set("m_MusicBy", UIText("MusicByText", go.transform))
+            .Set("m_MusicBy", UIText("SettingsMusicByText", go.transform))
             .Set("Music", LocalizationIds.Music).Set("Sound", LocalizationIds.Sound).Set("Font", LocalizationIds.Font)
             .Set("On", LocalizationIds.On).Set("Off", LocalizationIds.Off).Set("MusicBy", LocalizationIds.MusicBy);
         ((TMPro.TMP_Text)settings.Get("m_TextSample")).text = "Aa";

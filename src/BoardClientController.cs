@@ -67,10 +67,10 @@ public class BoardClientController : MonoBehaviour
             RuntimeTile currentRuntile = state.BoardState.Board[i];
             TileView currentView = TileViews.Find(tileView => tileView.BoardPosition.IsEqual(currentRuntile.BoardPosition));
             currentView.ResetPowerTextPosition();
+            currentView.m_AnimationPooler = m_AnimationPooler;
             currentView.RuntimeTile = currentRuntile.GetCopy();
             currentView.SetColorText(Color.grey);
             currentView.SetPurpleParticleSystem(false);
-            currentView.m_AnimationPooler = m_AnimationPooler;
             if (!currentView.RuntimeTile.IsOnTheBoard)
             {
                 // Tiles not yet on the board shrink away after the start animation.

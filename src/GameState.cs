@@ -17,6 +17,7 @@ public partial class GameState
             var networkedGameState = new NetworkedGameState();
             networkedGameState.TurnCount = TurnCount;
             networkedGameState.CurrentPlayerIndex = CurrentPlayerIndex;
+            networkedGameState.StartingPlayerIndex = StartingPlayerIndex;
             networkedGameState.PlayerStates = new NetworkedPlayerState[2];
             networkedGameState.PlayerStates[0] = PlayerStates[0].NetworkedPlayerState;
             networkedGameState.PlayerStates[1] = PlayerStates[1].NetworkedPlayerState;

@@ -31,7 +31,8 @@ public class Player : NetworkBehaviour
 
     public void StopTurn()
     {
-        client.Send(NetworkProtocol.StopTurn, new NetworkProtocol.StopTurnMessage());
+        var message = new NetworkProtocol.StopTurnMessage();
+        client.Send(NetworkProtocol.StopTurn, message);
     }
 
     private void OnBeganTurn(NetworkMessage netMsg)

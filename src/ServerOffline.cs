@@ -175,7 +175,9 @@ public class ServerOffline : MonoBehaviour
     {
         if(m_PlayerConnections[m_GameState.CurrentPlayer] == playerOffline)
         {
-            bool isTimeout = false;
+            CancelTimer();
+            // A stop with no action leaves the pool as a timeout does.
+            bool isTimeout = !m_GameState.PlayerHasTakenAnAction;
             EndTurn(isTimeout);
         }
     }

@@ -4,14 +4,5 @@
 public enum TemporalType
 {
     Permanent = -1,
-    OneTurn = 1,
-    TwoTurns = 2,
-    ThreeTurns = 3,
-    FourTurns = 4,
-    FiveTurns = 5,
-    SixTurns = 6,
-    SevenTurns = 7,
-    EightTurns = 8,
-    NineTurns = 9,
-    TenTurns = 10
+    ThreeTurns = 3
 }

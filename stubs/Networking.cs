@@ -2,6 +2,8 @@
 // that really encode bytes, messages with handlers, and a loopback transport inside the process.
 // A message is written to bytes by its Serialize when sent and read back from those bytes by
 // Deserialize when delivered, on the next frame (the delivery step runs on Host.OnFrame).
+// Each client would keep its own log: what a client's handler logs is prefixed with its
+// connection ("Connection 1: "), the name the server gives that player.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -358,6 +360,30 @@ namespace UnityEngine.Networking
             NetworkManager.singleton = null;
         }
 
+        private class PrefixWriter : TextWriter
+        {
+            private readonly TextWriter m_Log;
+            private readonly string m_Prefix;
+
+            public PrefixWriter(TextWriter log, string prefix)
+            {
+                m_Log = log;
+                m_Prefix = prefix;
+            }
+
+            public override Encoding Encoding => m_Log.Encoding;
+
+            public override void Write(char value)
+            {
+                m_Log.Write(value);
+            }
+
+            public override void WriteLine(string value)
+            {
+                m_Log.WriteLine(m_Prefix + value);
+            }
+        }
+
         internal static NetworkClient FindClient(int connectionId)
         {
             foreach (NetworkClient client in s_Clients)
@@ -401,7 +427,19 @@ namespace UnityEngine.Networking
                 NetworkMessageDelegate handler;
                 if (handlers.TryGetValue(envelope.MsgType, out handler))
                 {
-                    handler(new NetworkMessage(envelope.From, envelope.Bytes));
+                    TextWriter log = Console.Out;
+                    if (envelope.ToClient != null)
+                    {
+                        Console.SetOut(new PrefixWriter(log, envelope.ToClient.m_Connection + ": "));
+                    }
+                    try
+                    {
+                        handler(new NetworkMessage(envelope.From, envelope.Bytes));
+                    }
+                    finally
+                    {
+                        Console.SetOut(log);
+                    }
                 }
                 else
                 {

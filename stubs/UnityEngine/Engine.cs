@@ -213,6 +213,8 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
+        readonly List<(string, float, Action)> m_Events = new List<(string, float, Action)>();
+
         public float speed = 1f;
 
         /// <summary>
@@ -223,6 +225,17 @@ namespace UnityEngine
         public void Play(string stateName)
         {
             CurrentState = stateName;
+            foreach ((string state, float time, Action action) in m_Events)
+                if (state == stateName)
+                    Host.Schedule(time, action);
+        }
+
+        /// <summary>
+        /// Host side: an animation event of a state's clip, sent that long after the state plays.
+        /// </summary>
+        public void AddEvent(string stateName, float time, Action action)
+        {
+            m_Events.Add((stateName, time, action));
         }
     }
 

@@ -156,8 +156,17 @@ namespace UnityEngine
         public static void Reset()
         {
             foreach (GameObject go in s_Objects.ToList())
-                if (go && go.transform.parent == null)
-                    Object.Destroy(go);
+            {
+                try
+                {
+                    if (go && go.transform.parent == null)
+                        Object.Destroy(go);
+                }
+                catch (Exception e)
+                {
+                    Debug.Log("Reset: " + (e.InnerException ?? e).Message);
+                }
+            }
             s_Objects.Clear();
             s_Behaviours.Clear();
             s_Coroutines.Clear();
