@@ -108,7 +108,6 @@ namespace UnityEngine
             s_NextKeys.Clear();
 
             Time.frameCount++;
-            Time.unscaledDeltaTime = FrameTime;
             Time.deltaTime = FrameTime * Time.timeScale;
             Time.time += Time.deltaTime;
             Time.realtimeSinceStartup += FrameTime;
@@ -229,13 +228,6 @@ namespace UnityEngine
             coroutine.Step();
             if (!coroutine.m_Done && !coroutine.m_Stopped)
                 s_Coroutines.Add(coroutine);
-        }
-
-        internal static void StopCoroutines(MonoBehaviour owner)
-        {
-            foreach (Coroutine c in s_Coroutines)
-                if (c.m_Owner == owner)
-                    c.m_Stopped = true;
         }
 
         internal static void Schedule(float delay, Action action)

@@ -414,11 +414,6 @@ namespace UnityEngine
                 coroutine.m_Stopped = true;
         }
 
-        public void StopAllCoroutines()
-        {
-            Host.StopCoroutines(this);
-        }
-
         public void Invoke(string methodName, float time)
         {
             Host.Schedule(time, () =>
