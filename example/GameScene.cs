@@ -148,7 +148,8 @@ public static class GameScene
         Listen(events, Asset<GameEventBool>("Events/OnActionTaken"), dialogScore.OnActionTaken);
         Listen(events, Asset<GameEvent>("Events/OnBackButtonSettingsScreenGame"), server.UnPause);
 
-        Button("EndTurnButton", canvas, controller.StopTurn);
+        // With two players on one device the button ends either player's turn; never the computer's.
+        Button("EndTurnButton", canvas, controller.StopTurn, () => { if (config.IsLocal2Players) controllerP2.StopTurn(); });
         Button("PauseButton", canvas, server.Pause, screens.GoSettingsScreenGame);
         Button("ResumeButton", settings.transform, server.UnPause, screens.GoGameScreen);
         Button("MainMenuButton", settings.transform, screens.LoadMainScreen);

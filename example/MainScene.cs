@@ -72,7 +72,9 @@ public static class MainScene
             .Set("TargetPlatforms", new[] { RuntimePlatform.Android, RuntimePlatform.LinuxPlayer });
         foreach (Button button in UnityEngine.Object.FindObjectsOfType<Button>())
         {
-            button.onClick.AddListener(sound.PlayClick);
+            // A back button's click plays through its screen's back event.
+            if (!button.name.EndsWith("BackButton"))
+                button.onClick.AddListener(sound.PlayClick);
             button.gameObject.AddComponent<AnimationButtonPressText>();
         }
 
@@ -80,7 +82,9 @@ public static class MainScene
         fade.AddComponent<Image>().color = Color.black;
         fade.AddComponent<FadePanel>().Set("m_RectTransform", fade.transform).Set("AlphaFade", 0.8f).Set("TimeFade", 0.5f);
 
-        Add<MonsterAnimationPooler>("MonsterPooler").monstersPrefabs = new[] { MonsterPrefab() };
+        MonsterAnimationPooler monsters = Add<MonsterAnimationPooler>("MonsterPooler");
+        monsters.monstersPrefabs = new[] { MonsterPrefab() };
+        monsters.CreateMonster(0, menu.transform);
     }
 
     static GameObject MonsterPrefab()

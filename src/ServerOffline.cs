@@ -74,6 +74,8 @@ public class ServerOffline : MonoBehaviour
 
     private bool                                        Paused      = false;
 
+    private bool                                        m_TurnEnded = false;
+
     private Coroutine                                   m_TurnCoroutine;
 
     public void Start()
@@ -173,7 +175,7 @@ public class ServerOffline : MonoBehaviour
 
     public void OnStoppedTurn(PlayerOffline playerOffline)
     {
-        if(m_PlayerConnections[m_GameState.CurrentPlayer] == playerOffline)
+        if(m_PlayerConnections[m_GameState.CurrentPlayer] == playerOffline && !m_TurnEnded)
         {
             CancelTimer();
             // A stop with no action leaves the pool as a timeout does.
@@ -186,7 +188,7 @@ public class ServerOffline : MonoBehaviour
     {
         // The Count check guards the dictionary lookup before any player is registered. A negative
         // pool position is rejected here.
-        if(m_PlayerConnections.Count > 0 && m_PlayerConnections[m_GameState.CurrentPlayer] == playerOffline && poolTilePosition >= 0)
+        if(m_PlayerConnections.Count > 0 && m_PlayerConnections[m_GameState.CurrentPlayer] == playerOffline && poolTilePosition >= 0 && !m_GameState.PlayerHasTakenAnAction && !m_TurnEnded)
         {
             RuntimeTile runtimeTile = m_BoardServer.GetRuntimeTile(boardPosition);
             if(runtimeTile.IsEmpty)
@@ -267,7 +269,7 @@ public class ServerOffline : MonoBehaviour
 
     public void OnActivatedTilePosition(PlayerOffline playerOffline, CubicCoordinates boardPosition)
     {
-        if(m_PlayerConnections[m_GameState.CurrentPlayer] == playerOffline)
+        if(m_PlayerConnections[m_GameState.CurrentPlayer] == playerOffline && !m_GameState.PlayerHasTakenAnAction && !m_TurnEnded)
         {
             RuntimeTile runtimeTileActivated = m_BoardServer.GetRuntimeTile(boardPosition);
             if(m_GameState.CurrentPlayer.PlayerBoard.Contains(runtimeTileActivated) && !runtimeTileActivated.IsActivated)
@@ -371,6 +373,7 @@ public class ServerOffline : MonoBehaviour
 
     public void BeginTurn()
     {
+        m_TurnEnded = false;
         // If an action was already taken this turn, the turn is not set up again, and the host
         // only schedules the end of the turn.
         if(!m_GameState.PlayerHasTakenAnAction)
@@ -429,6 +432,7 @@ public class ServerOffline : MonoBehaviour
     /// </summary>
     private void EndTurn(bool isTimeout)
     {
+        m_TurnEnded = true;
         List<RuntimeTile> removedTiles = new List<RuntimeTile>();
 
         //remove expired tiles from the field
@@ -615,7 +619,7 @@ public class ServerOffline : MonoBehaviour
     {
         BeginTurn();
 
-        bool isTimerCountDownEnabled = m_GameConfiguration.IsLocal2Players || m_GameConfiguration.IsRanked;
+        bool isTimerCountDownEnabled = (m_GameConfiguration.IsLocal2Players || m_GameConfiguration.IsRanked) && !m_GameState.BoardDeadLock;
 
         if(isTimerCountDownEnabled)
         {

@@ -67,6 +67,7 @@ public class TileViewButton : MonoBehaviour {
     public void OnMouseOverObject()
     {
         m_TileView.OnMouseOver();
+        ShowDescription();
     }
 
     public void OnMouseExitObject()

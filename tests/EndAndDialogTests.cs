@@ -222,12 +222,8 @@ public class EndAndDialogTests : GameTest
     {
         Open("Game");
         Run("wait 7");
-        TileViewButton Button(string view) => GameObject.Find(view).GetComponentInChildren<TileViewButton>();
-        Button("TileView_4_3").ShowDescription();
-        Button("TileView_3_4").ShowDescription();
-        Assert.DoesNotContain("TitleText", Run("show"));
-        Button("TileView_3_4").ShowDescription();
-        Assert.Contains("TitleText: Green Minion", Run("show"));
+        Assert.DoesNotContain("TitleText", Run("hover TileView_4_3", "hover TileView_3_4", "show"));
+        Assert.Contains("TitleText: Green Minion", Run("hover TileView_3_4", "show"));
 
         // The fade clip's end event, which the stand-in animator does not send.
         var window = Find<DialogDescription>();
@@ -278,6 +274,7 @@ public class EndAndDialogTests : GameTest
 
         Run("wait 11", "click PoolButton0");
         Assert.Equal("Click", Assert.Single(sources, s => s.isPlaying).clip.name);
+        Assert.EndsWith("Sound played: Click (AudioGameSound)" + System.Environment.NewLine, Log);
         Assert.Equal(3, Free());
         Run("wait 0.2");
         Assert.Equal(4, Free());
@@ -289,8 +286,11 @@ public class EndAndDialogTests : GameTest
         Assert.Equal(0, Free());
         Run("wait 0.2");
 
-        Run("click SoundButton", "wait 0.5", "click PoolButton1");
+        Run("click SoundButton", "wait 0.5");
+        int before = Log.Length;
+        Run("click PoolButton1");
         Assert.DoesNotContain(sources, s => s.isPlaying);
+        Assert.DoesNotContain("Sound played", Log.Substring(before));
         Assert.Equal(4, Free());
     }
 

@@ -114,8 +114,13 @@ public class MatchTests : GameTest
         List<int> shifted = State.PoolTileState.PoolTileModelIds;
         Assert.Equal(new[] { pool[3], pool[1], pool[2], pool[5], pool[4] }, shifted.Take(5));
 
-        // Two seconds on the turn ends: the board scores, then the computer's turn begins, and the
-        // pool shows the shift with the new tile on top.
+        // A second play is refused. The end-turn button ends the turn at once and the board
+        // scores; the stop the play scheduled ends nothing more. Then the computer's turn begins,
+        // and the pool shows the shift with the new tile on top.
+        Place(6, 0, "FogOuter", null);
+        Run("click PoolButton1", "click TileView_6_0", "click EndTurnButton");
+        Assert.True(Cell(6, 0).IsEmpty);
+        Assert.Equal(3 + 2 + 3, Me.RuntimePlayer.Score);
         Run("wait 1.1");
         Assert.Equal(3 + 2 + 3, Me.RuntimePlayer.Score);
         Run("wait 3");
@@ -301,6 +306,8 @@ public class MatchTests : GameTest
     [Fact]
     public void ATieOnADeadlockedBoardIsALossForThePlayerWhoseTurnBegins()
     {
+        // Ranked, so the turn clock runs; it stops with the deadlocked turn.
+        Load<GameConfiguration>("GameConfiguration").SetupRankedGame();
         Open("Game");
         List<bool> finishes = Finishes();
         WaitForTurnOf("Player");
@@ -313,6 +320,7 @@ public class MatchTests : GameTest
         Assert.Equal("AI", State.CurrentPlayer.RuntimePlayer.Name);
         Run("wait 5");
         Assert.Equal(new[] { true }, finishes);
+        Run("wait 3");
     }
 
     [Fact]
@@ -338,5 +346,10 @@ public class MatchTests : GameTest
         Assert.Contains("DialogTurn: Blue player's turn!", Run("show"));
         Assert.Equal("colour " + Blue, PlayOnAnOpenCell());
         Assert.Single(Me.PlayerBoard);
+
+        // The end-turn button ends the orange player's turn too.
+        WaitForTurnOf("AI");
+        Run("click EndTurnButton", "wait 1.6");
+        Assert.Equal("Player", State.CurrentPlayer.RuntimePlayer.Name);
     }
 }

@@ -147,6 +147,12 @@ public class MenuTests : GameTest
         Run("click MusicButton");
         Assert.True(music.isPlaying);
 
+        // One back press, one click.
+        int before = Log.Length;
+        Run("wait 1", "click SettingsBackButton");
+        Assert.Equal("Sound played: Click (AudioMainSound)", Assert.Single(Regex.Matches(Log.Substring(before), "Sound played.*")).Value);
+        Run("click SettingsButton");
+
         Run("click MusicButton", "click SoundButton", "wait 1", "click SettingsBackButton");
         Assert.DoesNotContain(GameObject.Find("AudioMainSound").GetComponents<AudioSource>(), s => s.isPlaying);
 
@@ -236,9 +242,8 @@ public class MenuTests : GameTest
         Assert.True(phoneOnly == null);
         Assert.NotNull(GameObject.Find("LeaderboardsButton"));
 
-        Transform parent = new GameObject("MonsterSpot").transform;
-        var monster = (MinionGreenAnimationController)Find<MonsterAnimationPooler>().CreateMonster(0, parent);
-        Assert.Same(parent, monster.transform.parent.parent);
+        var monster = Find<MinionGreenAnimationController>();
+        Assert.Same(GameObject.Find("Menu").transform, monster.transform.parent.parent);
         Assert.Equal(2, monster.EyesTransforms.Length);
         Assert.Same(monster.transform, monster.EyesTransforms[1].parent);
         Vector3 rest = monster.EyesTransforms[1].localPosition;

@@ -1,6 +1,6 @@
 // Stand-in for Unity's engine services (a whole engine, not rebuilt): time, application,
 // screen, camera, input, log, player prefs, remote settings, analytics, attributes, events, and
-// the renderer and sound parts, which only keep what was set.
+// the renderer and sound parts, which only keep what was set; a sound that starts playing is logged.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -257,6 +257,8 @@ namespace UnityEngine
         {
             m_Playing = true;
             m_StartTime = Time.time;
+            if (clip != null)
+                Debug.Log("Sound played: " + clip.name + " (" + gameObject.name + ")");
         }
 
         public void Stop()
