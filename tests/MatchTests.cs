@@ -194,7 +194,9 @@ public class MatchTests : GameTest
         Run("wait 1.6");
         Assert.Equal(("AI", turn + 1), (State.CurrentPlayer.RuntimePlayer.Name, State.TurnCount));
         Assert.Equal(open + 2, State.BoardState.Board.Count(t => t.IsOnTheBoard));
-        string screen = Run("wait 1", "show");
+        // The button never ends the computer's turn.
+        string screen = Run("click EndTurnButton", "wait 1.6", "show");
+        Assert.Equal("AI", State.CurrentPlayer.RuntimePlayer.Name);
         Assert.All(State.EnabledToPickThisTurn, p => Assert.Contains($"TileView_{p.x}_{p.y}: ", screen));
 
         // With no cell left to open, the next turn grows two empty cells by one instead.
