@@ -171,6 +171,7 @@ public class BoardServerController
                 enabledThisTurn.Add(new Vector2(randomTile.X, randomTile.Y));
 
                 picks.Remove(randomTile);
+                emptyTiles.Remove(randomTile);
                 collectTiles.Add(randomTile);
             }
             else if(emptyTiles.Count > 0)

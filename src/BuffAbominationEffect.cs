@@ -22,7 +22,7 @@ public class BuffAbominationEffect : EffectModel
 		// they all read the same value.
 		AbominationCurrentPower.Value = AbominationCurrentPower.Value + Amount;
 		tile.Power = (int)AbominationCurrentPower.Value;
-		Leaderboard.ChangeMetricLargeBetter (tile.Power + Amount);
+		Leaderboard.ChangeMetricLargeBetter (tile.Power);
 	}
 
 	public override void Resolve (TileView tileView)

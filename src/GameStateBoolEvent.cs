@@ -16,14 +16,14 @@ public class GameStateBoolEvent : ScriptableObject
 
 	/// <summary>
 	/// Registration is delayed by priority seconds; later arrivals sit at the end and, because
-	/// Raise runs in reverse, respond first. A raise during the delay misses the listener, and
-	/// unregistering before the delay ends does not cancel the pending add.
+	/// Raise runs in reverse, respond first. A raise during the delay misses the listener, and a
+	/// listener disabled or destroyed before the delay ends is not added.
 	/// </summary>
 	public void RegisterListener(float priority, GameStateBoolEventListener listener)
 	{
 		LeanTween.delayedCall(priority, () => 
 		{
-			if (!m_EventListeners.Contains(listener))
+			if (listener && listener.isActiveAndEnabled && !m_EventListeners.Contains(listener))
 				m_EventListeners.Add(listener);
 		});
 	}

@@ -20,8 +20,8 @@ public class KeyWordText : ScriptableObject
 
     public string Replacement
     {
-        // Italic, when set, replaces the coloured form rather than wrapping it; with neither flag
-        // the result is empty.
+        // Italic, when set, wraps the coloured form or the plain value; with neither flag the
+        // result is empty.
         get {
             var result = string.Empty;
             if (Recolored)
@@ -39,7 +39,7 @@ public class KeyWordText : ScriptableObject
             {
                 builder.Length = 0;
                 builder.Append(ItalicOpen);
-                builder.Append(Value);
+                builder.Append(Recolored ? result : Value);
                 builder.Append(ItalicClose);
                 result = builder.ToString();
             }

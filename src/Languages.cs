@@ -39,7 +39,11 @@ public class Languages : ScriptableObject
             PlayerPrefs.SetString(PathLanguage, m_CurrentLanguage.ToString());
             return m_CurrentLanguage;
         }
-        set { m_CurrentLanguage = value; }
+        set
+        {
+            m_CurrentLanguage = value;
+            PlayerPrefs.SetString(PathLanguage, m_CurrentLanguage.ToString());
+        }
     }
 
     public void SetNextLanguage()

@@ -49,12 +49,12 @@ public class MainController : MonoBehaviour
         m_TitleText.text = Title;
         // The first character shows at once; an empty description makes Substring throw.
         m_DescriptionText.text = stringBuilder.ToString().Substring(0, 1);
-        for (int i = 2; i < stringBuilder.Length; i++)
+        for (int i = 2; i <= stringBuilder.Length; i++)
         {
             var letters = stringBuilder.ToString().Substring(0, i);
             System.Action action = () => { m_DescriptionText.text = letters; };
-            // Each longer prefix is scheduled i steps in, giving a typewriter effect; the loop
-            // never schedules the full string.
+            // Each longer prefix is scheduled i steps in, giving a typewriter effect; the last one
+            // is the full string.
             LeanTween.delayedCall(i * DefaultWritingTime, action);
             if (i == stringBuilder.Length - 1)
                 LeanTween.delayedCall((i * DefaultWritingTime) + 2, CallFadeTitle);

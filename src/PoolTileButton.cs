@@ -82,12 +82,12 @@ public class PoolTileButton : MonoBehaviour
     }
 
     /// <summary>
-    /// Returns the animation object to the pooler and clears the model; the old object reference is
-    /// kept.
+    /// Returns the animation object to the pooler and clears the model and the object reference.
     /// </summary>
     public void Clean()
     {
         m_AnimationPooler.ReleasePooledObject(m_TileModel, m_AnimationObject);
+        m_AnimationObject = null;
         m_TileModel = null;
     }
 
@@ -113,10 +113,9 @@ public class PoolTileButton : MonoBehaviour
                 Color tempColor;
 
                 tempColor = m_TileModel.BackgroundColorOnPool.Value;
+                tempColor.a = transparency;
                 m_Background.color = tempColor;
 
-                // This tempColor is overwritten in the loop below before it is used.
-                tempColor.a = transparency;
                 m_AnimationObject = m_AnimationPooler.GetPooledAnimation(m_TileModel);
                 m_AnimationObject.transform.parent = m_Animation;
                 m_AnimationObject.transform.localPosition = Vector3.zero;

@@ -108,6 +108,15 @@ public class DataTests : GameTest
         List<Vector2> buffed = server.OnBeganTurn(3);
         Assert.Equal(model.HowManyPicksEachTurn, buffed.Distinct().Count());
         Assert.Equal(total + model.HowManyPicksEachTurn * model.HowMuchPowerWillBuffEachTime, board.Sum(t => t.Power));
+
+        // The last cell off the board, also the last empty one, opens once and is not buffed.
+        board.ForEach(t => t.TileModel = Tile("GreenMinion"));
+        RuntimeTile last = board[0];
+        last.TileModel = Tile("FogOuter");
+        last.IsOnTheBoard = false;
+        int power = last.Power;
+        Assert.Equal(new[] { new Vector2(last.X, last.Y) }, server.OnBeganTurn(4));
+        Assert.Equal(power, last.Power);
     }
 
     [Fact]

@@ -87,6 +87,11 @@ public class MatchTests : GameTest
         Assert.Equal(pool.Select((id, i) => $"PoolButton{i}: {Model(id).name}"), Lines(screen, "PoolButton"));
         Assert.All(pool.Take(3), id => Assert.IsType<MinionTile>(Model(id)));
         Assert.Contains("ScoreBar: 20 of 40", screen);
+
+        // A queued slot is faded, and stays so when a shift gives it another tile.
+        var queued = GameObject.Find("PoolButton3").GetComponent<PoolTileButton>();
+        queued.TileModel = Model(pool[5]);
+        Assert.Equal(0.6f, ((SpriteRenderer)queued.Get("m_Background")).color.a, 3);
     }
 
     [Fact]
@@ -293,6 +298,11 @@ public class MatchTests : GameTest
     {
         Open("Game");
         List<bool> finishes = Finishes();
+        // A listener destroyed before its registration delay ends never hears the finish.
+        var late = new List<bool>();
+        GameObject gone = null;
+        Host.Build(() => SceneKit.Listen(gone = new GameObject("GoneListener"), Load<GameStateBoolEvent>("Events/OnFinishGame"), (s, won) => late.Add(won)));
+        UnityEngine.Object.Destroy(gone);
         WaitForTurnOf("Player");
         Place(5, 0, "GreenMinion", Me, 6);
         Me.RuntimePlayer.Score = Ai.RuntimePlayer.Score + 14;
@@ -303,6 +313,7 @@ public class MatchTests : GameTest
         Assert.Empty(finishes);
         Run("wait 0.2");
         Assert.Equal(new[] { true }, finishes);
+        Assert.Empty(late);
     }
 
     [Fact]

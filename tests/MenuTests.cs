@@ -44,10 +44,10 @@ public class MenuTests : GameTest
         Assert.Equal("MusicLoop", music.clip.name);
         Assert.True(music.loop);
 
-        // The loop schedules every prefix but the whole text; the title fades 2 s after the last.
+        // The loop types every prefix up to the whole text; the title fades 2 s after it.
         string description = Localization.Instance.Get(LocalizationIds.MenuDescription);
         string screen = Run("wait 7", "show");
-        Assert.Contains("DescriptionText: " + description.Substring(0, description.Length - 1) + NL, screen);
+        Assert.Contains("DescriptionText: " + description + NL, screen);
         Assert.Contains("VersionText: 1.0" + NL, screen);
         Assert.Contains("MusicByText: Music by Elias Vantor" + NL, screen);
         Assert.Equal("fade_title_splash", Component<Animator>("Menu").CurrentState);
@@ -289,6 +289,11 @@ public class MenuTests : GameTest
         longest.ChangeMetricLargeBetter(15);
         Assert.Equal(15, Saved("LongestMatch"));
 
+        // The abomination reports the power it now has.
+        var abomination = new RuntimeTile(null) { TileModel = Load<TileModel>("Models/Tiles/Abomination") };
+        abomination.TileModel.Effect.Resolve(abomination);
+        Assert.Equal(abomination.Power, Saved("BiggestAbomination"));
+
         streak.Increment(2);
         streak.Increment();
         Assert.Equal(3, Saved("RankedWinStreak"));
@@ -308,5 +313,15 @@ public class MenuTests : GameTest
         Assert.Equal(SystemLanguage.Portuguese, languages.CurrentLanguage);
         languages.SetNextLanguage();
         Assert.Equal(SystemLanguage.English, languages.CurrentLanguage);
+
+        // The localization's test language holds over the saved one.
+        Host.Build(() =>
+        {
+            var localization = new GameObject("Localization").AddComponent<Localization>();
+            localization.Languages = languages;
+            localization.Test = true;
+            localization.TestLanguage = SystemLanguage.Portuguese;
+        });
+        Assert.Equal("Música de", Localization.Instance.Get(LocalizationIds.MusicBy));
     }
 }

@@ -354,6 +354,8 @@ namespace UnityEngine
 
         internal bool IsLive => !m_Destroyed && m_Enabled && m_GameObject.activeInHierarchy;
 
+        public bool isActiveAndEnabled => IsLive;
+
         public bool enabled
         {
             get { return m_Enabled; }
