@@ -120,18 +120,18 @@ public class BoardTileManipulation {
 		List<RuntimeTile> neighboors = new List<RuntimeTile> ();
 			
 		northRight = GetRuntimeTile (boardPosition.X, boardPosition.Y + 1, tileSet);
-		northLeft = GetRuntimeTile (boardPosition.X, boardPosition.Y - 1, tileSet);
+		southLeft = GetRuntimeTile (boardPosition.X, boardPosition.Y - 1, tileSet);
 		southRight = GetRuntimeTile (boardPosition.X + 1, boardPosition.Y - 1, tileSet);
-		southLeft = GetRuntimeTile (boardPosition.X + 1, boardPosition.Y, tileSet);
+		right = GetRuntimeTile (boardPosition.X + 1, boardPosition.Y, tileSet);
 		left = GetRuntimeTile (boardPosition.X - 1, boardPosition.Y, tileSet);
-		right = GetRuntimeTile (boardPosition.X - 1, boardPosition.Y + 1, tileSet);
+		northLeft = GetRuntimeTile (boardPosition.X - 1, boardPosition.Y + 1, tileSet);
 
 		if (northRight != null) { neighboors.Add (northRight); }
-		if (northLeft != null) { neighboors.Add (northLeft); }
-		if (southRight != null) { neighboors.Add (southRight); }
 		if (southLeft != null) { neighboors.Add (southLeft); }
-		if (left != null) { neighboors.Add (left); }
+		if (southRight != null) { neighboors.Add (southRight); }
 		if (right != null) { neighboors.Add (right); }
+		if (left != null) { neighboors.Add (left); }
+		if (northLeft != null) { neighboors.Add (northLeft); }
 
 		return neighboors;
 	}

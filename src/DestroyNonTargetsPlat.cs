@@ -8,15 +8,15 @@ public class DestroyNonTargetsPlat : MonoBehaviour {
     void Start () {
         // The object is kept only on the listed platforms. An empty list destroys it on every
         // platform.
-        bool isTarget = true;
+        bool isNonTarget = true;
         foreach (var plat in TargetPlatforms)
         {
            if(Application.platform == plat)
             {
-                isTarget = false;
+                isNonTarget = false;
             } 
         }
-        if(isTarget)
+        if(isNonTarget)
         {
             Destroy(this.gameObject);
         }

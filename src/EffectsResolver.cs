@@ -2,14 +2,14 @@ using System.Collections.Generic;
 
 public class EffectsResolver : TargetsResolver
 {
-    public static void ResolveOnEnteredBoardEffect(RuntimeTile entered, List<RuntimeTile> tile, GameState state)
+    public static void ResolveOnEnteredBoardEffect(RuntimeTile entered, List<RuntimeTile> targets, GameState state)
     {
-        ResolveEffect(entered, tile, state);
+        ResolveEffect(entered, targets, state);
     }
 
-    public static void ResolveOnActivatedTileEffect(RuntimeTile activated, List<RuntimeTile> tile, GameState state)
+    public static void ResolveOnActivatedTileEffect(RuntimeTile activated, List<RuntimeTile> targets, GameState state)
     {
-        ResolveEffect(activated, tile, state);
+        ResolveEffect(activated, targets, state);
     }
 
     /// <summary>

@@ -21,15 +21,15 @@ public class Languages : ScriptableObject
     {
         get
         {
-            string temp = PlayerPrefs.GetString(PathLanguage);
-            if (string.IsNullOrEmpty(temp))
+            string savedLanguage = PlayerPrefs.GetString(PathLanguage);
+            if (string.IsNullOrEmpty(savedLanguage))
             {
                 m_CurrentLanguage = Application.systemLanguage;
             }
-            else if (Enum.IsDefined(m_CurrentLanguage.GetType(), temp))
+            else if (Enum.IsDefined(m_CurrentLanguage.GetType(), savedLanguage))
             {
                 m_CurrentLanguage =
-                    (SystemLanguage) Enum.Parse(m_CurrentLanguage.GetType(), temp);
+                    (SystemLanguage) Enum.Parse(m_CurrentLanguage.GetType(), savedLanguage);
             }
             else
             {

@@ -14,20 +14,20 @@ public class TargetsResolver
     public static List<RuntimeTile> GetAllAffectedTargets(RuntimeTile effectTile, CubicCoordinates boardPosition,
                                                           PlayerState player, PlayerState opponent, BoardState board)
     {
-        var tile = effectTile.TileModel;
-        var effect = tile.Effect;
+        var tileModel = effectTile.TileModel;
+        var effect = tileModel.Effect;
         var targetType = effect.Target;
 
         var firstFilterResult = ApplyOwnershipFilter(player, opponent, effect);
-        var secondFilterResult = ApplyEmptynessFirstFilter(board.Board, effect);
-        firstFilterResult.AddRange(secondFilterResult);
+        var emptyTilesResult = ApplyEmptynessFirstFilter(board.Board, effect);
+        firstFilterResult.AddRange(emptyTilesResult);
 
         if (targetType == TileEffectTargetType.Itself)
         {
             firstFilterResult.Add(effectTile);
         }
 
-        if (tile is MinionTile)
+        if (tileModel is MinionTile)
         {
             firstFilterResult = firstFilterResult.FindAll(x => x.TileModel is MinionTile);
         }
