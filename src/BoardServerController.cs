@@ -98,20 +98,13 @@ public class BoardServerController
 
     public List<Vector2> OnBeginGame()
     {
-        List<Vector2> enabledThisTurn = new List<Vector2>();
-
-        enabledThisTurn=GetPicksForFirstTurn();
-
-        return enabledThisTurn;
+        return GetPicksForFirstTurn();
     }
 
 
     public List<Vector2> OnBeganTurn(int turnCount)
     {
-        List<Vector2> enabledThisTurn = new List<Vector2>();
-        enabledThisTurn=GetPicksForRegularTurn();
-
-        return enabledThisTurn;
+        return GetPicksForRegularTurn();
     }
 
     private List<Vector2> GetPicksForFirstTurn()
@@ -153,10 +146,10 @@ public class BoardServerController
 
         foreach (var tile in tilesOnBorder)
         {
-            List<RuntimeTile> nsOnTheBoard = BoardTileManipulation.GetOffTheBoardNeightboors(tile.BoardPosition, m_BoardServerState.Board);
+            List<RuntimeTile> offBoardNeighbours = BoardTileManipulation.GetOffTheBoardNeightboors(tile.BoardPosition, m_BoardServerState.Board);
             // Drops duplicates so two border tiles sharing a neighbour do not double its chance.
-            nsOnTheBoard = nsOnTheBoard.FindAll(x => !picks.Contains(x));
-            picks.AddRange(nsOnTheBoard);
+            offBoardNeighbours = offBoardNeighbours.FindAll(x => !picks.Contains(x));
+            picks.AddRange(offBoardNeighbours);
         }
 
         // Draws without repeats from border-adjacent tiles first, then empty tiles; if both run

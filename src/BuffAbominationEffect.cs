@@ -38,19 +38,19 @@ public class BuffAbominationEffect : EffectModel
 
 		if(isAtBottomPool)
 		{
-			int reptClonesForCount = 0;
+			int cloneCount = 0;
 			int cloneAbominationId = 4;
 			// The last 3 pool entries are left out of the clone count.
 			for(int i = 0; i < poolState.PoolTileModelIds.Count - 3; i++)
 			{
 				if(poolState.PoolTileModelIds[i] == cloneAbominationId)
 				{
-					reptClonesForCount++;
+					cloneCount++;
 				}
 			}
 			// An even clone count gives 0.4 and an odd one 0.8; with power 10 this rates the tile
 			// 4 or 8.
-			multiplier = reptClonesForCount % 2 == 0 ? 0.4f : 0.8f;
+			multiplier = cloneCount % 2 == 0 ? 0.4f : 0.8f;
 		}
 		else
 		{
@@ -59,8 +59,7 @@ public class BuffAbominationEffect : EffectModel
 			multiplier = 0.1f * tile.TimeUntilDie;
 		}
 		// The value is truncated toward zero, not rounded.
-		int power2 = (int)(power * multiplier);
-		return power2;
+		return (int)(power * multiplier);
 	}
 
 	public override float CalcImpactWhenActivateEffect (RuntimeTile tile, PlayerState player, PlayerState opponent, PoolTileState poolState,

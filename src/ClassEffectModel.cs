@@ -20,7 +20,6 @@ public abstract class ClassEffectModel : EffectModel
                                                        PoolTileState poolState, BoardState board, bool isAtBottomPool)
     {
         var impact       = 0.0f;
-        var boardTiles   = board.Board.FindAll(x => x.IsOnTheBoard && !x.IsEmpty);
         var finalTargets = TargetsResolver.ApplyOwnershipFilter(player, opponent, this);
         finalTargets = TargetsResolver.GetFinalTargets(Target, tile.BoardPosition, finalTargets);
 

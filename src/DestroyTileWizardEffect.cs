@@ -18,9 +18,7 @@ public class DestroyTileWizardEffect : DestroyTileEffect
     {
        
         var impact        = 0.0f;
-        RuntimeTile worst = null;
 
-        var boardTiles   = board.Board.FindAll(x => x.IsOnTheBoard && !x.IsEmpty);
         var finalTargets = TargetsResolver.ApplyOwnershipFilter(player, opponent, this);
         finalTargets = TargetsResolver.GetFinalTargets(Target, affected.BoardPosition, finalTargets);
 
@@ -31,7 +29,6 @@ public class DestroyTileWizardEffect : DestroyTileEffect
             if (impact < curImpact)
             {
                 impact = curImpact;
-                worst  = tile;
             }
         }
         return impact;

@@ -46,10 +46,9 @@ public partial class GameState
                   if (CurrentOpponent.PlayerBoard.Exists(x => x.BoardPosition.IsEqual(tile.BoardPosition)))
                      continue;
 
-                  var currentList = networkedRuntimeTilesOnBoard;
                   // The Contains check drops a repeated networked tile, so each is written only
                   // once.
-                  if(!currentList.Contains(tile.NetworkedTile))
+                  if(!networkedRuntimeTilesOnBoard.Contains(tile.NetworkedTile))
                      networkedRuntimeTilesOnBoard.Add(tile.NetworkedTile);
                }
             }

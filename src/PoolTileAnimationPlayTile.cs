@@ -21,7 +21,6 @@ public class PoolTileAnimationPlayTile : PoolTileAnimationParams
     /// </summary>
     public void MoveSelectionButtonToSelectedPosition(PoolTilePosition position, Vector3 worldTilePosition,TileModel newModel, Action PickTileOnCompleteAnimation)
     {
-        var finalTilePosition = worldTilePosition; 
         // Cancels the looping selection scale on this button so it cannot fight the move and scale
         // tweens below.
         LeanTween.cancel(PoolTileButtons[(int)position].gameObject);
@@ -49,7 +48,7 @@ public class PoolTileAnimationPlayTile : PoolTileAnimationParams
         LeanTween.scale(PoolTileButtons[(int)position].gameObject, Vector3.one, TimeToMoveButtonOnPlayAnimation);
         
         LTDescr tweenMoveFirstTile=
-        LeanTween.move(PoolTileButtons[(int)position].gameObject, finalTilePosition, TimeToMoveButtonOnPlayAnimation);
+        LeanTween.move(PoolTileButtons[(int)position].gameObject, worldTilePosition, TimeToMoveButtonOnPlayAnimation);
         tweenMoveFirstTile.setOnComplete(OnCompleteMoveFirstTile);
         // The ease is set after setOnComplete on the same descriptor, so it still applies to this
         // move.

@@ -173,8 +173,6 @@ public class PoolTileClientController : MonoBehaviour
         m_CurrentSelection = position;
 
         m_PoolTileAnimationSelection.AnimateButtonInPosition((PoolTilePosition)position);
-
-        TileModel model = m_PoolTileButtons[position].TileModel;
     }
 
     /// <summary>

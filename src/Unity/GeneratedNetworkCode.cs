@@ -124,17 +124,15 @@ namespace Unity
         public static NetworkedTile[] _ReadArrayNetworkedTile_None(NetworkReader reader)
         {
             // A count of 0 yields a fresh empty array.
-            int Value = (int)reader.ReadUInt16();
-            if (Value == 0)
+            int count = reader.ReadUInt16();
+            if (count == 0)
             {
                 return new NetworkedTile[0];
             }
-            NetworkedTile[] value = new NetworkedTile[Value];
-            for (int i = 0; i < Value; i += 1)
+            NetworkedTile[] value = new NetworkedTile[count];
+            for (int i = 0; i < count; i += 1)
             {
-                // The ref local writes each read tile straight into its array slot.
-                ref NetworkedTile ReferenceToReadValue = ref value[i];
-                ReferenceToReadValue = GeneratedNetworkCode._ReadNetworkedTile_None(reader);
+                value[i] = GeneratedNetworkCode._ReadNetworkedTile_None(reader);
             }
             return value;
         }
@@ -153,16 +151,15 @@ namespace Unity
 
         public static Int32[] _ReadArrayInt32_None(NetworkReader reader)
         {
-            int Value = (int)reader.ReadUInt16();
-            if (Value == 0)
+            int count = reader.ReadUInt16();
+            if (count == 0)
             {
                 return new Int32[0];
             }
-            Int32[] value = new Int32[Value];
-            for (int i = 0; i < Value; i += 1)
+            Int32[] value = new Int32[count];
+            for (int i = 0; i < count; i += 1)
             {
-                ref Int32 ReferenceToReadValue = ref value[i];
-                ReferenceToReadValue = (int)reader.ReadPackedUInt32();
+                value[i] = (int)reader.ReadPackedUInt32();
             }
             return value;
         }
