@@ -242,8 +242,8 @@ public class BoardClientController : MonoBehaviour
                 tileView.MoveTextToScoreBar(scoreCurrentPosition);
             }
             tileView.UpdateCountDown();
-            // Tiles whose model Id is below 4 get a destroy effect after 1.2 s.
-            if (tile.TileModel.Id < 4)
+            // Empty tiles get a destroy effect after 1.2 s.
+            if (tile.IsEmpty)
             {
                 LeanTween.delayedCall(1.2f, tileView.OnDestroyEffect);
             }

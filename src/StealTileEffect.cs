@@ -47,7 +47,7 @@ public class StealTileEffect : ClassEffectModel
         if (max > greatValue)
         {
             var worst = opponent.PlayerBoard.Find(x => x.Power == max);
-            if (worst.TimeUntilDie != (-1))
+            if (worst.TimeUntilDie != (int)TemporalType.Permanent)
             {
               percentage = 0.3f * worst.TimeUntilDie;
             }

@@ -57,9 +57,8 @@ public class TileViewButton : MonoBehaviour {
 
     public void ShowDescription() {
 		TileModel tile = m_TileView.RuntimeTile.TileModel;
-        // Id above 3 matches the non-empty rule in RuntimeTile.IsEmpty, so empty cells show no
-        // description.
-        if (tile.Id > 3) {
+        // Empty cells show no description.
+        if (!m_TileView.RuntimeTile.IsEmpty) {
             m_DescriptionWindow.WriteTextWithFade(tile);
         }
     }
